@@ -1,0 +1,10 @@
+using Zenject;
+
+namespace BeatSaber.AvatarCore {
+    public abstract class AbstractAdapterInstallerSO : ScriptableObjectInstaller {
+        /// <summary>
+        /// Installs into the container passed in, not into this installer's own Container.
+        /// </summary>
+        public abstract void InstallBindings(DiContainer container);
+    }
+}
