@@ -16,7 +16,7 @@ namespace BeatSaber.AvatarCore {
         [Inject]
         private readonly AvatarSystemCollection _avatarSystemCollection = null;
         [Inject]
-        private readonly AvatarDisplayContext _avatarDisplayContext = null;
+        private readonly AvatarDisplayContext _avatarDisplayContext = default;
         [Inject]
         private readonly IAvatarVisualDataProvider _visualDataProvider = null;
         [Inject]

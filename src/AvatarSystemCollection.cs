@@ -31,7 +31,7 @@ namespace BeatSaber.AvatarCore {
                 // The first system with a given hash wins. Later duplicates are skipped entirely,
                 // so they add no optional data types and never become fallback or selectable.
                 if (!_availableAvatarSystems.TryAdd(system.typeIdentifier.hash, system)) {
-                    Debug.LogError($"Unable to register avatar system, system with type id \"${system.typeIdentifier}\" is already registered");
+                    Debug.LogError($"Unable to register avatar system, system with type id \"{system.typeIdentifier.value}\" is already registered");
                     continue;
                 }
 
@@ -99,9 +99,7 @@ namespace BeatSaber.AvatarCore {
             }
 
             foreach (IAvatarSystem availableAvatarSystem in _availableAvatarSystemList) {
-                // Compares the raw string, not the hash. An unknown or null identifier selects the
-                // fallback system, which then appears both first and again at its sorted place.
-                if (availableAvatarSystem.typeIdentifier.value != selectedAvatarTypeIdentifier) {
+                if (availableAvatarSystem != selectedAvatarSystem) {
                     taskList.Add(availableAvatarSystem.GetMultiplayerAvatarsData());
                 }
             }

@@ -67,10 +67,8 @@ namespace BeatSaber.AvatarCore
             {
                 flatHandPosition *= Mathf.Sqrt(_parameters.maxHandXZSquareDistanceFromHeadCenter / handSqDistanceFromHeadOrigin);
             }
-            else if (handSqDistanceFromHeadOrigin < _parameters.minHandXZSquareDistanceFromHeadCenter)
+            else if (handSqDistanceFromHeadOrigin < _parameters.minHandXZSquareDistanceFromHeadCenter && handSqDistanceFromHeadOrigin > 0f)
             {
-                // A flat distance of 0 with nonzero y still reaches this division, which gives a
-                // non-finite factor.
                 flatHandPosition *= Mathf.Sqrt(_parameters.minHandXZSquareDistanceFromHeadCenter / handSqDistanceFromHeadOrigin);
             }
 

@@ -21,6 +21,7 @@ namespace BeatSaber.AvatarCore
             if (this._selectedAvatarTypeId == selectedAvatarTypeId) {
                 return;
             }
+            this._selectedAvatarTypeId = selectedAvatarTypeId;
 
             if (_optionalAvatarDataProvider != null)
             {
@@ -31,8 +32,6 @@ namespace BeatSaber.AvatarCore
             _optionalAvatarDataProvider = this._avatarSystemCollection.GetMultiplayerAvatarOptionalDataProvider(selectedAvatarTypeId);
             if (_optionalAvatarDataProvider == null)
             {
-                // _selectedAvatarTypeId is never assigned, so the early return at the top only
-                // matches when the id passed in is null.
                 return;
             }
             _optionalAvatarDataProvider.SetDisplayContext(_currentAvatarDisplayContext);

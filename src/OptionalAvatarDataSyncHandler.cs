@@ -12,6 +12,13 @@ namespace BeatSaber.AvatarCore
     {
         public event Action<IBeatSaberConnectedPlayer, OptionalAvatarData> didChangeOptionalAvatarDataEvent;
 
+        public OptionalAvatarDataSyncHandler(IBeatSaberMultiplayerSessionManager multiplayerSessionManager)
+        {
+            this._multiplayerSessionManager = multiplayerSessionManager;
+            this._latestOptionalAvatarDataDictionary = new Dictionary<IBeatSaberConnectedPlayer, Dictionary<uint, OptionalAvatarData>>();
+            this._multiplayerSessionManager.RegisterCallback<OptionalAvatarDataPacket>(NetworkMessageType.OptionalAvatarDataPacket, HandleOptionalAvatarDataPacket, OptionalAvatarDataPacket.pool.Obtain);
+        }
+
         public void Dispose()
         {
             this._multiplayerSessionManager.UnregisterCallback<OptionalAvatarDataPacket>(NetworkMessageType.OptionalAvatarDataPacket);

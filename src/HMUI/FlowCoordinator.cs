@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace HMUI {
+    public abstract class FlowCoordinator : MonoBehaviour {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine.UI;
+
+namespace HMUI {
+    public class ImageView : Image {
+    }
+}

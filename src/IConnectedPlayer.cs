@@ -1,0 +1,3 @@
+public interface IConnectedPlayer {
+    bool isMe { get; }
+}

@@ -1,0 +1,6 @@
+public interface INodePoseSyncStateManager {
+    /// <summary>
+    /// Null while nothing is known of the player's poses.
+    /// </summary>
+    NodePoseSyncState GetSyncStateForPlayer(IConnectedPlayer player);
+}

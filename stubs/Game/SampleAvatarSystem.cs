@@ -1,0 +1,62 @@
+// Stand-in for an avatar package's system: its avatar is the prefab put under avatarPrefabKey.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using BeatSaber.AvatarCore;
+using BGLib.AsyncInitialization;
+using UnityEngine.AddressableAssets;
+using Zenject;
+
+namespace Game {
+    public class SampleAvatarSystem : AvatarSystem {
+        private readonly AssetReferenceGameObject _avatarPrefab;
+        private readonly SampleOptionalAvatarDataProvider _optionalDataProvider = new SampleOptionalAvatarDataProvider();
+        private bool _avatarCreated;
+
+        public SampleAvatarSystem(string typeIdentifier, bool isFallbackSystem, bool selectableByUser, int selectionSortOrder, IReadOnlyCollection<uint> supportedOptionalAvatarDataTypes, string avatarPrefabKey)
+            : base(new AvatarSystemIdentifier(typeIdentifier), isFallbackSystem, selectableByUser, selectionSortOrder, supportedOptionalAvatarDataTypes) {
+            _avatarPrefab = new AssetReferenceGameObject(avatarPrefabKey);
+        }
+
+        public override Task<bool> avatarCreated => Task.FromResult(_avatarCreated);
+
+        public override Task<Avatar> InstantiateAvatar(AvatarDisplayContext avatarDisplayContext, int levelOfDetail, DiContainer container = null) {
+            return AddressablesLoader.InstantiateFromAddressableToContainer<SampleAvatar, Avatar>(_avatarPrefab, container);
+        }
+
+        public override Task<AvatarEditorFlowCoordinator> InstantiateAvatarEditorUI(DiContainer container = null) {
+            return Task.FromResult<AvatarEditorFlowCoordinator>(null);
+        }
+
+        public override Task<AvatarSelectionView> InstantiateAvatarSelectionView(DiContainer container = null) {
+            return Task.FromResult<AvatarSelectionView>(null);
+        }
+
+        public override Task<MultiplayerAvatarData> GetMultiplayerAvatarsData() {
+            return Task.FromResult(new MultiplayerAvatarData(typeIdentifier.hash));
+        }
+
+        public override IOptionalAvatarDataProvider GetMultiplayerAvatarOptionalDataProvider() {
+            return _optionalDataProvider;
+        }
+
+        /// <summary>
+        /// Creates the default avatar when there is none, which changes the avatar.
+        /// </summary>
+        public override Task<bool> CreateDefaultAvatarIfUserCreatedAvatarDoesNotExist() {
+            if (_avatarCreated) {
+                return Task.FromResult(false);
+            }
+            _avatarCreated = true;
+            RaiseAvatarDidChangeEvent();
+            return Task.FromResult(true);
+        }
+
+        public override Task<MultiplayerAvatarData> __GetRandomizedMultiplayerAvatarsData() {
+            return GetMultiplayerAvatarsData();
+        }
+
+        public override void DeleteUserCreatedAvatar() {
+            _avatarCreated = false;
+        }
+    }
+}
