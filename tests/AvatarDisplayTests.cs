@@ -11,7 +11,7 @@ namespace AvatarCore.Tests {
     public class AvatarDisplayTests {
         [Fact]
         public async Task TheFirstListedTypeWithASystemIsShownOnceResolvedWithAllProvidersPushed() {
-            TrackedSystem a = new TrackedSystem("a"), b = new TrackedSystem("b");
+            TrackedSystem a = new TrackedSystem("a", true), b = new TrackedSystem("b");
             Lobby lobby = await Lobby.Create(a, b);
             lobby.poses.AddPlayer(lobby.playerBOnA).SetState(NodePoseSyncState.NodePose.Head, 0, new Pose(new Vector3(0f, 1.5f, 0f), Quaternion.identity));
             lobby.Tick();

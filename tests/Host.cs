@@ -130,7 +130,7 @@ namespace AvatarCore.Tests {
         public Avatar lastAvatar;
         public TaskCompletionSource<bool> gate;
 
-        public TrackedSystem(string id) : base(id, false, true, 0, new uint[0], "SampleAvatar") {
+        public TrackedSystem(string id, bool fallback = false) : base(id, fallback, true, 0, new uint[0], "SampleAvatar") {
         }
 
         public override async Task<Avatar> InstantiateAvatar(AvatarDisplayContext avatarDisplayContext, int levelOfDetail, DiContainer container = null) {

@@ -22,6 +22,7 @@ namespace AvatarCore.Tests {
             sceneB.Resolve<OptionalAvatarDataSender>().SetSelectedAvatarTypeId("a");
 
             ((SampleOptionalAvatarDataProvider)sceneB.Resolve<AvatarSystemCollection>().GetMultiplayerAvatarOptionalDataProvider("a")).SetData(Host.Data(7, 1, 2, 3));
+            lobby.scope.Resolve<OptionalAvatarDataSyncHandler>().SendOptionalAvatarData(Host.Data(8, 4));
 
             Assert.Equal(Host.Data(7, 1, 2, 3), lobby.avatar.optionalData);
             Assert.Equal(120, lobby.avatar.optionalDataPlaybackDelayMs);
@@ -35,6 +36,7 @@ namespace AvatarCore.Tests {
             var handlerB = new OptionalAvatarDataSyncHandler(sessionB);
             var received = new List<int>();
             handlerA.didChangeOptionalAvatarDataEvent += (player, data) => received.Add(data.length);
+            handlerB.didChangeOptionalAvatarDataEvent += (player, data) => received.Add(data.length);
 
             handlerB.SendOptionalAvatarData(Host.Data(7, 1));
             sessionA.Join(sessionB, remote);
@@ -42,7 +44,7 @@ namespace AvatarCore.Tests {
             handlerB.SendOptionalAvatarData(new OptionalAvatarData { dataType = 7, data = new byte[4], length = 0 });
             string log = Host.Log(() => handlerB.SendOptionalAvatarData(Host.Data(7, new byte[OptionalAvatarData.kMaxDataSize + 1])));
 
-            Assert.Equal(new[] { 0 }, received);
+            Assert.Equal(new[] { 0, 0 }, received);
             Assert.Contains("Exceeding max supported data size", log);
             Assert.True(handlerA.TryGetAllLatestOptionalAvatarData(remote, out Dictionary<uint, OptionalAvatarData> stored));
             Assert.Equal(0, stored[7].length);
