@@ -35,8 +35,9 @@ namespace Game {
             writer.Put((byte)_registrations.First(registration => registration.Value.packetType == typeof(T)).Key);
             message.Serialize(writer);
             (message as IPoolablePacket)?.Release();
+            byte[] bytes = writer.CopyData();
             foreach (LocalMultiplayerSession peer in _peers.Keys) {
-                peer.Receive(writer.CopyData(), this);
+                peer.Receive(bytes, this);
             }
         }
 
