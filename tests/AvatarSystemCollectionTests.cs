@@ -9,7 +9,7 @@ using Xunit;
 namespace AvatarCore.Tests {
     public class AvatarSystemCollectionTests {
         private static SampleAvatarSystem System(string id, bool fallback = false, int sortOrder = 0, bool selectable = true, params uint[] types) {
-            return new SampleAvatarSystem(id, fallback, selectable, sortOrder, types, "SampleAvatar");
+            return new SampleAvatarSystem(id, fallback, selectable, sortOrder, types, "SampleAvatar", "SampleSelectionView", "SampleAvatarEditor");
         }
 
         private static AvatarSystemCollection Collection(params IAvatarSystem[] systems) {
@@ -95,7 +95,7 @@ namespace AvatarCore.Tests {
         }
 
         private class FailingSystem : SampleAvatarSystem {
-            public FailingSystem() : base("b", false, true, 1, new uint[0], "SampleAvatar") {
+            public FailingSystem() : base("b", false, true, 1, new uint[0], "SampleAvatar", "SampleSelectionView", "SampleAvatarEditor") {
             }
 
             public override Task<bool> CreateDefaultAvatarIfUserCreatedAvatarDoesNotExist() {

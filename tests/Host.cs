@@ -22,7 +22,7 @@ namespace AvatarCore.Tests {
         }
 
         public static SampleAvatarAdapterInstallerSO Adapter(string id, bool fallback = false, int sortOrder = 0) {
-            return new SampleAvatarAdapterInstallerSO(id, fallback, true, sortOrder, new uint[] { 7 }, "SampleAvatar");
+            return new SampleAvatarAdapterInstallerSO(id, fallback, true, sortOrder, new uint[] { 7 }, "SampleAvatar", "SampleSelectionView", "SampleAvatarEditor");
         }
 
         public static Task<DiContainer> Scene(IBeatSaberMultiplayerSessionManager session, params UnityEngine.Object[] adapters) {
@@ -130,7 +130,7 @@ namespace AvatarCore.Tests {
         public Avatar lastAvatar;
         public TaskCompletionSource<bool> gate;
 
-        public TrackedSystem(string id, bool fallback = false) : base(id, fallback, true, 0, new uint[0], "SampleAvatar") {
+        public TrackedSystem(string id, bool fallback = false) : base(id, fallback, true, 0, new uint[0], "SampleAvatar", "SampleSelectionView", "SampleAvatarEditor") {
         }
 
         public override async Task<Avatar> InstantiateAvatar(AvatarDisplayContext avatarDisplayContext, int levelOfDetail, DiContainer container = null) {

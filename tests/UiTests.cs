@@ -1,63 +1,85 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using BeatSaber.AvatarCore;
+using Game;
 using HMUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 
 namespace AvatarCore.Tests {
     public class UiTests {
-        private static T Component<T>() where T : UnityEngine.Component, new() {
-            return new GameObject().AddComponent<T>();
+        private static readonly Color preferredColor = new Color(1f, 1f, 0f, 1f), normalColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+
+        /// <summary>
+        /// Avatar system "a", registered through AvatarsAsyncInstaller.
+        /// </summary>
+        private static async Task<IAvatarSystem> System() {
+            DiContainer scene = await Host.Scene(new LocalMultiplayerSession(new ConnectedPlayer()), Host.Adapter("a"));
+            return scene.Resolve<AvatarSystemCollection>().GetAvatarSystem("a");
+        }
+
+        private static T Child<T>(GameObject parent) where T : Component, new() {
+            return Host.Child(parent).AddComponent<T>();
         }
 
         [Fact]
-        public void TheSelectionCardsButtonsRaiseTheirEventsAndItShowsItsState() {
-            Button create = Component<Button>(), edit = Component<Button>(), preferred = Component<Button>();
-            var preferredText = Component<TextMeshProUGUI>();
-            var background = Component<ImageView>();
-            Color preferredColor = new Color(1f, 1f, 0f, 1f), normalColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-            var gameObject = new GameObject();
-            var view = Host.Add<AvatarSelectionView>(gameObject, "_createButton", create, "_editButton", edit, "_setAsPreferredButton", preferred, "_currentlyPreferredText", preferredText, "_backgroundImageView", background, "_preferredColor", preferredColor, "_normalColor", normalColor);
+        public async Task EachSelectionCardsOwnButtonsRaiseItsEventsAndItShowsItsState() {
+            var prefab = new GameObject();
+            Host.Add<AvatarSelectionView>(prefab, "_createButton", Child<Button>(prefab), "_editButton", Child<Button>(prefab), "_setAsPreferredButton", Child<Button>(prefab), "_currentlyPreferredText", Child<TextMeshProUGUI>(prefab), "_backgroundImageView", Child<ImageView>(prefab), "_preferredColor", preferredColor, "_normalColor", normalColor);
+            Addressables.Put("SampleSelectionView", prefab);
+            IAvatarSystem system = await System();
+            AvatarSelectionView view = await system.InstantiateAvatarSelectionView(), other = await system.InstantiateAvatarSelectionView();
             var pressed = new List<string>();
             view.didPressCreateButtonEvent += () => pressed.Add("create");
             view.didPressEditButtonEvent += () => pressed.Add("edit");
             view.didPressPreferredButtonEvent += () => pressed.Add("preferred");
-            EngineHost.PlayFrame(gameObject);
+            other.didPressCreateButtonEvent += () => pressed.Add("other");
+            EngineHost.PlayFrame(view.gameObject, other.gameObject);
+            Button[] buttons = view.gameObject.GetComponentsInChildren<Button>();
+            GameObject preferredText = view.gameObject.GetComponentsInChildren<TextMeshProUGUI>()[0].gameObject;
+            ImageView background = view.gameObject.GetComponentsInChildren<ImageView>()[0];
 
-            create.onClick.Invoke();
-            edit.onClick.Invoke();
-            preferred.onClick.Invoke();
-            Assert.Equal(new[] { "create", "edit", "preferred" }, pressed);
+            foreach (Button button in buttons.Append(other.gameObject.GetComponentsInChildren<Button>()[0])) {
+                button.onClick.Invoke();
+            }
+            Assert.Equal(new[] { "create", "edit", "preferred", "other" }, pressed);
 
             view.SetPreferred(true);
             view.SetCreated(false);
-            Assert.Equal((false, true, preferredColor), (preferred.gameObject.activeSelf, preferredText.gameObject.activeSelf, background.color));
-            Assert.Equal((true, false, false), (create.gameObject.activeSelf, edit.gameObject.activeSelf, preferred.interactable));
+            Assert.Equal((false, true, preferredColor), (buttons[2].gameObject.activeSelf, preferredText.activeSelf, background.color));
+            Assert.Equal((true, false, false), (buttons[0].gameObject.activeSelf, buttons[1].gameObject.activeSelf, buttons[2].interactable));
             view.SetPreferred(false);
             view.SetCreated(true);
-            Assert.Equal((true, false, normalColor), (preferred.gameObject.activeSelf, preferredText.gameObject.activeSelf, background.color));
-            Assert.Equal((false, true, true), (create.gameObject.activeSelf, edit.gameObject.activeSelf, preferred.interactable));
+            Assert.Equal((true, false, normalColor), (buttons[2].gameObject.activeSelf, preferredText.activeSelf, background.color));
+            Assert.Equal((false, true, true), (buttons[0].gameObject.activeSelf, buttons[1].gameObject.activeSelf, buttons[2].interactable));
         }
 
         [Fact]
-        public void TheEditorFlowInitialisesOnceRaisesTheModeAndFinishesWithTheSelectedSystem() {
-            var flow = Component<EditorFlow>();
+        public async Task TheEditorInitialisesOnceRaisesTheModeAndReportsItsButtonsWithTheSelectedSystem() {
+            var prefab = new GameObject();
+            Host.Add<SampleAvatarEditorFlowCoordinator>(prefab, "_applyButton", Child<Button>(prefab), "_cancelButton", Child<Button>(prefab), "_randomizeButton", Child<Button>(prefab));
+            Addressables.Put("SampleAvatarEditor", prefab);
+            IAvatarSystem system = await System();
+            AvatarEditorFlowCoordinator flow = await system.InstantiateAvatarEditorUI();
             var events = new List<object>();
             flow.didSetupEvent += mode => events.Add(mode);
-            flow.didFinishEvent += (coordinator, system, action) => events.Add((coordinator, system, action));
+            flow.didFinishEvent += (coordinator, selected, action) => events.Add((coordinator, selected, action));
             flow.randomizeAllButtonWasPressedEvent += () => events.Add("randomize");
-            var system = new Game.SampleAvatarSystem("a", false, true, 0, new uint[0], "SampleAvatar");
 
             flow.Setup(AvatarEditorFlowCoordinator.EditMode.Create);
             flow.Setup(AvatarEditorFlowCoordinator.EditMode.Edit);
             flow.SetAvatarSystem(system);
-            flow.Randomize();
-            flow.Apply();
+            Button[] buttons = flow.gameObject.GetComponentsInChildren<Button>();
+            foreach (int i in new[] { 2, 0, 1 }) {
+                buttons[i].onClick.Invoke();
+            }
 
-            Assert.Equal(1, flow.initializations);
-            Assert.Equal(new object[] { AvatarEditorFlowCoordinator.EditMode.Create, AvatarEditorFlowCoordinator.EditMode.Edit, "randomize", ((AvatarEditorFlowCoordinator)flow, (IAvatarSystemMetadata)system, AvatarEditorFlowCoordinator.FinishAction.Apply) }, events);
+            Assert.Equal(new object[] { AvatarEditorFlowCoordinator.EditMode.Create, AvatarEditorFlowCoordinator.EditMode.Edit, "randomize", (flow, (IAvatarSystemMetadata)system, AvatarEditorFlowCoordinator.FinishAction.Apply), (flow, (IAvatarSystemMetadata)system, AvatarEditorFlowCoordinator.FinishAction.Cancel) }, events);
         }
 
         [Fact]
@@ -66,22 +88,6 @@ namespace AvatarCore.Tests {
             Assert.Equal(AvatarVisualPropertyIds.colorPropertyId, AvatarVisualPropertyIds.haloBaseColorPropertyId);
             Assert.Equal(AvatarVisualPropertyIds.enableReflectionProbePropertyId, AvatarVisualPropertyIds.nametagEnableReflectionProbe);
             Assert.NotEqual(AvatarVisualPropertyIds.colorPropertyId, AvatarVisualPropertyIds.hologramColorPropertyId);
-        }
-
-        private class EditorFlow : AvatarEditorFlowCoordinator {
-            public int initializations;
-
-            public void Randomize() {
-                HandleBeatAvatarEditorRandomizeAllButtonWasPressed();
-            }
-
-            public void Apply() {
-                Finish(FinishAction.Apply);
-            }
-
-            protected override void OneTimeInitialize() {
-                initializations++;
-            }
         }
     }
 }

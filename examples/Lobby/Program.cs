@@ -32,7 +32,7 @@ namespace Lobby {
             var avatarPrefab = new GameObject();
             avatarPrefab.AddComponent<SampleAvatar>();
             Addressables.Put("SampleAvatar", avatarPrefab);
-            Addressables.Put("AvatarAdapterInstaller", new SampleAvatarAdapterInstallerSO(kAvatarSystem, true, true, 0, new uint[] { 7 }, "SampleAvatar"));
+            Addressables.Put("AvatarAdapterInstaller", new SampleAvatarAdapterInstallerSO(kAvatarSystem, true, true, 0, new uint[] { 7 }, "SampleAvatar", "SampleSelectionView", "SampleAvatarEditor"));
 
             DiContainer sceneA = await GameScopes.CreateSceneAsync(sessionA, posesA);
             DiContainer sceneB = await GameScopes.CreateSceneAsync(sessionB, new NodePoseSyncStateManager());

@@ -1,4 +1,5 @@
-// Stand-in for an avatar package's system: its avatar is the prefab put under avatarPrefabKey.
+// Stand-in for an avatar package's system: its avatar, selection card and editor are the prefabs put
+// under avatarPrefabKey, selectionViewPrefabKey and avatarEditorPrefabKey.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BeatSaber.AvatarCore;
@@ -9,12 +10,16 @@ using Zenject;
 namespace Game {
     public class SampleAvatarSystem : AvatarSystem {
         private readonly AssetReferenceGameObject _avatarPrefab;
+        private readonly AssetReferenceGameObject _selectionViewPrefab;
+        private readonly AssetReferenceGameObject _avatarEditorPrefab;
         private readonly SampleOptionalAvatarDataProvider _optionalDataProvider = new SampleOptionalAvatarDataProvider();
         private bool _avatarCreated;
 
-        public SampleAvatarSystem(string typeIdentifier, bool isFallbackSystem, bool selectableByUser, int selectionSortOrder, IReadOnlyCollection<uint> supportedOptionalAvatarDataTypes, string avatarPrefabKey)
+        public SampleAvatarSystem(string typeIdentifier, bool isFallbackSystem, bool selectableByUser, int selectionSortOrder, IReadOnlyCollection<uint> supportedOptionalAvatarDataTypes, string avatarPrefabKey, string selectionViewPrefabKey, string avatarEditorPrefabKey)
             : base(new AvatarSystemIdentifier(typeIdentifier), isFallbackSystem, selectableByUser, selectionSortOrder, supportedOptionalAvatarDataTypes) {
             _avatarPrefab = new AssetReferenceGameObject(avatarPrefabKey);
+            _selectionViewPrefab = new AssetReferenceGameObject(selectionViewPrefabKey);
+            _avatarEditorPrefab = new AssetReferenceGameObject(avatarEditorPrefabKey);
         }
 
         public override Task<bool> avatarCreated => Task.FromResult(_avatarCreated);
@@ -24,11 +29,11 @@ namespace Game {
         }
 
         public override Task<AvatarEditorFlowCoordinator> InstantiateAvatarEditorUI(DiContainer container = null) {
-            return Task.FromResult<AvatarEditorFlowCoordinator>(null);
+            return AddressablesLoader.InstantiateFromAddressableToContainer<SampleAvatarEditorFlowCoordinator, AvatarEditorFlowCoordinator>(_avatarEditorPrefab, container);
         }
 
         public override Task<AvatarSelectionView> InstantiateAvatarSelectionView(DiContainer container = null) {
-            return Task.FromResult<AvatarSelectionView>(null);
+            return AddressablesLoader.InstantiateFromAddressableToContainer<AvatarSelectionView, AvatarSelectionView>(_selectionViewPrefab, container);
         }
 
         public override Task<MultiplayerAvatarData> GetMultiplayerAvatarsData() {

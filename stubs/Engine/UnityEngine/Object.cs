@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: a plain replacement with only the members this project calls.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine {
@@ -20,21 +21,38 @@ namespace UnityEngine {
         }
 
         /// <summary>
-        /// A new object with a copy of each of the original's components and their fields; children
-        /// are not copied.
+        /// A copy of the original with its children and components, and the components' fields that
+        /// are declared outside the engine. A field that points at an object inside the original
+        /// points at its copy, as in the engine.
         /// </summary>
         public static GameObject Instantiate(GameObject original) {
-            var copy = new GameObject();
-            foreach (Component component in original.components) {
-                if (component is Transform) {
-                    continue;
-                }
-                Component clone = copy.AddComponent(component.GetType());
-                for (Type type = component.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType) {
+            var copies = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            GameObject copy = CopyHierarchy(original, copies);
+            foreach (KeyValuePair<Object, Object> pair in copies) {
+                for (Type type = pair.Key.GetType(); type.Assembly != typeof(Object).Assembly; type = type.BaseType) {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                        field.SetValue(clone, field.GetValue(component));
+                        object value = field.GetValue(pair.Key);
+                        field.SetValue(pair.Value, value is Object obj && copies.TryGetValue(obj, out Object objCopy) ? objCopy : value);
                     }
                 }
+            }
+            return copy;
+        }
+
+        private static GameObject CopyHierarchy(GameObject original, Dictionary<Object, Object> copies) {
+            var copy = new GameObject();
+            copy.SetActive(original.activeSelf);
+            copy.transform.SetLocalPositionAndRotation(original.transform.localPosition, original.transform.localRotation);
+            copy.transform.localScale = original.transform.localScale;
+            copies[original] = copy;
+            copies[original.transform] = copy.transform;
+            foreach (Component component in original.components) {
+                if (component != original.transform) {
+                    copies[component] = copy.AddComponent(component.GetType());
+                }
+            }
+            foreach (Transform child in original.transform.children) {
+                CopyHierarchy(child.gameObject, copies).transform.SetParent(copy.transform, false);
             }
             return copy;
         }
