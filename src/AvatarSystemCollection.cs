@@ -139,7 +139,7 @@ namespace BeatSaber.AvatarCore {
 
         public IAvatarSystem GetAvatarSystem(string avatarTypeIdentifier) {
             // A null identifier maps to hash 0.
-            return GetAvatarSystem(avatarTypeIdentifier == null ? 0 : AvatarSystemIdentifier.HashAvatarSystemTypeMultiplier(avatarTypeIdentifier));
+            return GetAvatarSystem(avatarTypeIdentifier == null ? 0 : AvatarSystemIdentifier.HashAvatarSystemTypeIdentifier(avatarTypeIdentifier));
         }
 
         public IAvatarSystem GetAvatarSystem(uint avatarTypeIdentifierHash) {

@@ -17,10 +17,10 @@ namespace BeatSaber.AvatarCore
 
         public AvatarSystemIdentifier(string avatarSystemTypeIdentifier) {
             value = avatarSystemTypeIdentifier;
-            hash = HashAvatarSystemTypeMultiplier(value);
+            hash = HashAvatarSystemTypeIdentifier(value);
         }
 
-        public static uint HashAvatarSystemTypeMultiplier(string avatarSystemTypeIdentifier) {
+        public static uint HashAvatarSystemTypeIdentifier(string avatarSystemTypeIdentifier) {
             return MurmurHash.MurmurHash2(avatarSystemTypeIdentifier);
         }
 
