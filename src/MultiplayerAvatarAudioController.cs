@@ -24,12 +24,11 @@ namespace BeatSaber.AvatarCore
         {
             // Disables itself when no player was injected or assigned, or when the player is
             // local, so this controller only runs for remote players.
-            if (_connectedPlayer == null || ((IConnectedPlayer)_connectedPlayer).isMe)
+            if (_connectedPlayer == null || _connectedPlayer.isMe)
             {
                 enabled = false;
                 yield break;
             }
-            yield break;
         }
     }
 }
