@@ -149,13 +149,12 @@ namespace BeatSaber.AvatarCore {
                 return system;
             }
             else {
-                IAvatarSystem fallbackSystem = _fallbackAvatarSystem;
-                if (fallbackSystem == null) {
+                if (_fallbackAvatarSystem == null) {
                     Debug.LogWarning($"Unable to find avatar system that supports type with hashed id \"{avatarTypeIdentifierHash}\", " +
                         "no fallback system was registered, this might be expected in lightweight dev environment or tests, but should be considered as severe error if this message appears in production");
                 }
 
-                return fallbackSystem;
+                return _fallbackAvatarSystem;
             }
         }
     }
