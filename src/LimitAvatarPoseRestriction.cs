@@ -96,6 +96,6 @@ namespace BeatSaber.AvatarCore
             public float minHandYDistanceFromHeadCenter = 0.01f;
             public float maxHandYDistanceFromHeadCenter = 1f;
             public Vector3 centerHeadOffset = new Vector3(0f, 0.05f, -0.1f);
-        };
+        }
     }
 }
